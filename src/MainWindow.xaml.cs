@@ -45,7 +45,7 @@ namespace CharacterRegionGenerator
             }
             if(cbHiragana.IsChecked.Value)
             {
-                str += GenerateRegionElement('゙', 'ゟ');    // U+309B ～ U+309F
+                str += GenerateRegionElement('゙', 'ゟ');    // U+3099 ～ U+309F
             }
             if(cbKatakana.IsChecked.Value)
             {
@@ -133,7 +133,7 @@ namespace CharacterRegionGenerator
             }
             if(cbHiragana.IsChecked.Value)
             {
-                AddIgnoreCharacters('゙', 'ゟ');    // U+309B ～ U+309F
+                AddIgnoreCharacters('゙', 'ゟ');    // U+3099 ～ U+309F
             }
             if(cbKatakana.IsChecked.Value)
             {
